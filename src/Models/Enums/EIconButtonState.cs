@@ -1,0 +1,8 @@
+namespace com.evrivo.lib.BlazorComponents.Models.Enums;
+
+public enum EIconButtonState
+{
+	Enabled,
+	Hidden,
+	Grayed
+}
