@@ -32,6 +32,7 @@ public class Planning : ComponentBase
 
     public async Task EditTask(string name)
     {
+        await EditTaskMethod.Invoke(name);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -446,7 +447,7 @@ public class Planning : ComponentBase
             int temp = F + 40;
             int month = 3 + (temp / 44);
             int day = F + 28 - 31 * (month / 4);
-            DateTime paques = new(dtDate.Year, month, day + 1);
+            DateTime paques = new DateTime(dtDate.Year, month, day).AddDays(1);
             DateTime jeudiAscention = paques.AddDays(38);
             DateTime pentecote = paques.AddDays(49);
             bool ascOuPentecote =
