@@ -86,6 +86,9 @@ public class EnsureConnexionTests : BunitContext, IAsyncLifetime
     // DomHelper, like the app's scoped services, is only disposed asynchronously.
     Task IAsyncLifetime.DisposeAsync() => base.DisposeAsync().AsTask();
 
+    // The first request of a test run can take more than bunit's default second.
+    private static readonly TimeSpan Answer = TimeSpan.FromSeconds(10);
+
     private IRenderedComponent<EnsureConnexion> RenderFor(string url)
     {
         var cut = Render<EnsureConnexion>(ps => ps
@@ -105,7 +108,7 @@ public class EnsureConnexionTests : BunitContext, IAsyncLifetime
         using var server = new JsonServer(200, "{\"isConnected\":true}");
         var cut = RenderFor(server.Url);
 
-        cut.WaitForAssertion(() => Assert.Equal("connect", cut.Find("p").TextContent));
+        cut.WaitForAssertion(() => Assert.Equal("connect", cut.Find("p").TextContent), Answer);
         Assert.Empty(cut.FindAll("iframe"));
     }
 
@@ -117,7 +120,7 @@ public class EnsureConnexionTests : BunitContext, IAsyncLifetime
         using var server = new JsonServer(status, body);
         var cut = RenderFor(server.Url);
 
-        cut.WaitForAssertion(() => Assert.Equal("error", cut.Find("p").TextContent));
+        cut.WaitForAssertion(() => Assert.Equal("error", cut.Find("p").TextContent), Answer);
     }
 
     /// <summary>Answers every request on a loopback port with the same status and JSON body.</summary>
