@@ -1,5 +1,7 @@
+using System.Globalization;
 using com.evrivo.lib.BlazorComponents.Components.Inputs;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 
 namespace com.evrivo.lib.BlazorComponents.Tests;
 
@@ -75,6 +77,27 @@ public class InputsTests : BunitContext
     }
 
     [Fact]
+    public void DoubleInputReadsTheNumberFieldsDotInACommaCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            double? value = null;
+            var cut = Render<DoubleInput>(ps => ps.Add(p => p.ValueChanged, v => { value = v; }));
+
+            cut.Find("input").Input("1.5");
+            Assert.Equal(1.5, value);
+            cut.Render(ps => ps.Add(p => p.Value, value));
+            Assert.Equal("1.5", cut.Find("input").GetAttribute("value"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public async Task LongInputParsesTheTextAndClearsWhatDoesNotParse()
     {
         var values = new List<long?>();
@@ -133,6 +156,21 @@ public class InputsTests : BunitContext
 
         Assert.Equal(["value b", "change", "changeAsync"], _calls);
         Assert.Equal("B", cut.Find("option[selected]").TextContent);
+    }
+
+    [Fact]
+    public async Task SelectInputAndTextButtonInputFinishTheirAsyncCallbacks()
+    {
+        var select = Render<SelectInput<string>>(ps => ps
+            .Add(p => p.Datas, Items)
+            .Add(p => p.OnChangeAsync, async () => { await Task.Delay(50); _calls.Add("changeAsync"); }));
+        var button = Render<TextButtonInput>(ps => ps
+            .Add(p => p.OnClickAsync, async () => { await Task.Delay(50); _calls.Add("clickAsync"); }));
+
+        await select.Find("select").ChangeAsync(new ChangeEventArgs { Value = "\"b\"" });
+        await button.Find("div").ClickAsync(new MouseEventArgs());
+
+        Assert.Equal(["changeAsync", "clickAsync"], _calls);
     }
 
     [Fact]

@@ -34,6 +34,21 @@ public class PlanningTests : BunitContext
     }
 
     [Fact]
+    public void MonthHeaderSpansTheHoursOfEachMonth()
+    {
+        var cut = Render<Planning>(ps => ps
+            .Add(p => p.DateDebut, new DateTime(2024, 1, 31))
+            .Add(p => p.DateFin, new DateTime(2024, 2, 1, 23, 0, 0))
+            .Add(p => p.Unite, Planning.UnitePlanning.Heure)
+            .Add(p => p.Datas, Array.Empty<object>())
+            .Add(p => p.Bulles, []));
+
+        var months = cut.FindAll("thead.planning-header-months th.text-center");
+        Assert.Equal(["24", "24"], months.Select(th => th.GetAttribute("colspan")));
+        Assert.Equal(48, cut.FindAll("thead.planning-header th.planning-header-case").Count);
+    }
+
+    [Fact]
     public void TaskCellsLieWithinItsDates()
     {
         var cut = RenderSpring2024();

@@ -81,6 +81,7 @@ public class EnsureConnexion : ComponentBase
 				readyState = await _domHelper.GetStatusIframe(jsiframe);
 				await Task.Delay(100);
 			}
+			await jsiframe.DisposeAsync();
             _useIframe = false;
 
 			Connector? connector = new Connector();

@@ -233,7 +233,7 @@ public class Planning : ComponentBase
 
     private static bool IsToday(DateTime day)
     {
-        return day.Month == DateTime.Now.Month && day.Day == DateTime.Now.Day;
+        return day.Date == DateTime.Now.Date;
     }
 
     private bool IsNonWorkingDay(DateTime day)
@@ -358,7 +358,7 @@ public class Planning : ComponentBase
 
                 while (inter.Month == actualMonth && inter.Date <= dateFin.Date)
                 {
-                    dayCount++;
+                    dayCount += _baseCasePlanning.Count(c => c.DateDebut.Date == inter.Date);
                     inter = inter.AddDays(1);
                 }
 

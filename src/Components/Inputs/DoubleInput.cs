@@ -5,6 +5,7 @@
  * OnInputAsync then run in both cases. The change event reports the current Value again before
  * OnChange and OnChangeAsync.
  */
+using System.Globalization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 
@@ -18,7 +19,7 @@ namespace com.evrivo.lib.BlazorComponents.Components.Inputs
             __builder.AddAttribute(1, "type", "number");
             // With ReadOnly false the class ends in a trailing space, for example "field ".
             __builder.AddAttribute(2, "class", InputClass + " " + (ReadOnly ? "disabled" : ""));
-            __builder.AddAttribute(3, "value", Value);
+            __builder.AddAttribute(3, "value", Value?.ToString(CultureInfo.InvariantCulture));
             __builder.AddAttribute(4, "placeholder", Placeholder);
             __builder.AddAttribute(5, "oninput", async (ChangeEventArgs args) =>
             {
@@ -63,7 +64,7 @@ namespace com.evrivo.lib.BlazorComponents.Components.Inputs
             // A non-string value gives null through the cast, and TryParse returns false for null,
             // so that also clears; typing "42" sets Value to 42, while an emptied field sets it to
             // null.
-            if (double.TryParse(args.Value as string, out double value))
+            if (double.TryParse(args.Value as string, NumberStyles.Float, CultureInfo.InvariantCulture, out double value))
             {
                 Value = value;
                 await ValueChanged.InvokeAsync(value);

@@ -161,7 +161,7 @@ public class SelectInput<TValue> : ComponentBase
     /// Handles the select's change event. It reads the chosen option's JSON (or "{}" when the event
     /// carries no value), deserializes it into TValue, stores it, and then notifies the parent.
     /// </summary>
-    private async void selectChanged(ChangeEventArgs args)
+    private async Task selectChanged(ChangeEventArgs args)
     {
         // Récupération de la nouvelle valeur sélectionnée
         Value = JsonConvert.DeserializeObject<TValue>(args.Value?.ToString() ?? "{}");

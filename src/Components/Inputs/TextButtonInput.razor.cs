@@ -48,7 +48,8 @@ namespace com.evrivo.lib.BlazorComponents.Components.Inputs
             // callbacks.
             if (Disabled) return; 
             OnClick?.Invoke();
-            OnClickAsync?.Invoke();
+            if (OnClickAsync != null)
+                await OnClickAsync();
         }
     }
 }
