@@ -39,7 +39,7 @@ namespace com.evrivo.lib.BlazorComponents.Components.Inputs
             builder.AddAttribute(1, "type", "text");
             builder.AddAttribute(2, "class", InputClass);
             builder.AddAttribute(3, "style", InputStyle);
-            builder.AddAttribute(4, "value", (object)Value);
+            builder.AddAttribute(4, "value", Value);
             builder.AddAttribute(5, "placeholder", Placeholder);
             builder.AddAttribute(6, "oninput", new Func<ChangeEventArgs, Task>(args => OnInput(args)));
             builder.AddAttribute(7, "onchange", new Func<Task>(() => OnValueChanged()));

@@ -28,7 +28,7 @@ namespace com.evrivo.lib.BlazorComponents.Components.Inputs
             set
             {
                 _year = value;
-                SetValut();
+                SetValue();
             }
         }
         private int month
@@ -37,10 +37,10 @@ namespace com.evrivo.lib.BlazorComponents.Components.Inputs
             set
             {
                 _month = value;
-                SetValut();
+                SetValue();
             }
         }
-        private void SetValut()
+        private void SetValue()
         {
             Value = new DateTime(_year, _month, 1);
         }
@@ -98,10 +98,9 @@ namespace com.evrivo.lib.BlazorComponents.Components.Inputs
             set
             {
                 // Writes the backing fields rather than year and month, because those setters call
-                // SetValut, which assigns Value again and would recurse without end.
-                var @new = value;
-                _year = @new.Year;
-                _month = @new.Month;
+                // SetValue, which assigns Value again and would recurse without end.
+                _year = value.Year;
+                _month = value.Month;
             }
         }
 
@@ -119,22 +118,22 @@ namespace com.evrivo.lib.BlazorComponents.Components.Inputs
             // Sequence numbers stay unique within this builder so Blazor's diff can match each
             // attribute across renders.
             builder.OpenComponent<SelectInput<int>>(2);
-            builder.AddAttribute(3, "Disabled", (object)Disabled);
+            builder.AddAttribute(3, "Disabled", Disabled);
             builder.AddAttribute(4, "SelectClass", "select_monthInput");
-            builder.AddAttribute(5, "Datas", (IEnumerable<SelectInput<int>.SelectInputItem>)months);
+            builder.AddAttribute(5, "Datas", months);
             // Reports the composed Value, which includes the month written by the ValueChanged
             // handler below.
             builder.AddAttribute(6, "OnChangeAsync", new SelectInput<int>.OnChangeMethodAsync(() => ValueChanged.InvokeAsync(Value)));
-            builder.AddAttribute(7, "Value", (object)month);
+            builder.AddAttribute(7, "Value", month);
             builder.AddAttribute(8, "ValueChanged", EventCallback.Factory.Create<int>(this, newMonth => { month = newMonth; }));
             builder.CloseComponent();
 
             builder.OpenComponent<SelectInput<int>>(10);
-            builder.AddAttribute(11, "Disabled", (object)Disabled);
+            builder.AddAttribute(11, "Disabled", Disabled);
             builder.AddAttribute(12, "SelectClass", "select_monthInput");
-            builder.AddAttribute(13, "Datas", (IEnumerable<SelectInput<int>.SelectInputItem>)years);
+            builder.AddAttribute(13, "Datas", years);
             builder.AddAttribute(14, "OnChangeAsync", new SelectInput<int>.OnChangeMethodAsync(() => ValueChanged.InvokeAsync(Value)));
-            builder.AddAttribute(15, "Value", (object)year);
+            builder.AddAttribute(15, "Value", year);
             builder.AddAttribute(16, "ValueChanged", EventCallback.Factory.Create<int>(this, newYear => { year = newYear; }));
             builder.CloseComponent();
 
