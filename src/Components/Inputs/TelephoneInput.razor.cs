@@ -44,10 +44,10 @@ namespace com.evrivo.lib.BlazorComponents.Components.Inputs
         public delegate Task OnInputMethodAsync();
         [Parameter]
         public OnExceptionMethod OnException { get; set; }
-        public delegate void OnExceptionMethod(InvalidPhoneNumberFormatException expetion);
+        public delegate void OnExceptionMethod(InvalidPhoneNumberFormatException exception);
         [Parameter]
         public OnExceptionMethodAsync OnExceptionAsync { get; set; }
-        public delegate Task OnExceptionMethodAsync(InvalidPhoneNumberFormatException expetion);
+        public delegate Task OnExceptionMethodAsync(InvalidPhoneNumberFormatException exception);
 
         [Parameter]
         public EventCallback<string> ValueChanged { get; set; }
