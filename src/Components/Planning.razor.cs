@@ -259,17 +259,17 @@ public class Planning : ComponentBase
     private void GenerateCasePlanning()
     {
         _baseCasePlanning = new List<CasePlanning>();
-        TimeSpan timeETE;
+        TimeSpan dureeCase;
         switch (Unite)
         {
             case UnitePlanning.Jour:
-                timeETE = new TimeSpan(1, 0, 0, 0);
+                dureeCase = new TimeSpan(1, 0, 0, 0);
                 break;
             case UnitePlanning.Heure:
-                timeETE = new TimeSpan(0, 1, 0, 0);
+                dureeCase = new TimeSpan(0, 1, 0, 0);
                 break;
             case UnitePlanning.Minute:
-                timeETE = new TimeSpan(0, 0, 1, 0);
+                dureeCase = new TimeSpan(0, 0, 1, 0);
                 break;
             default:
                 throw new Exception();
@@ -279,7 +279,7 @@ public class Planning : ComponentBase
         DateTime end = DateFin;
         while (start <= DateFin)
         {
-            end = start.Add(timeETE);
+            end = start.Add(dureeCase);
             _baseCasePlanning.Add(new CasePlanning()
             {
                 DateDebut = start,
@@ -444,14 +444,13 @@ public class Planning : ComponentBase
             int D = C - (C / 28) * (1 - (C / 28) * (29 / (C + 1)) * ((21 - A) / 11));
             int E = (dtDate.Year + (dtDate.Year / 4) + D + 2 - B + (B / 4)) % 7;
             int F = D - E;
-            int temp = F + 40;
-            int month = 3 + (temp / 44);
+            int month = 3 + ((F + 40) / 44);
             int day = F + 28 - 31 * (month / 4);
-            DateTime paques = new DateTime(dtDate.Year, month, day).AddDays(1);
-            DateTime jeudiAscention = paques.AddDays(38);
-            DateTime pentecote = paques.AddDays(49);
+            DateTime lundiPaques = new DateTime(dtDate.Year, month, day).AddDays(1);
+            DateTime jeudiAscention = lundiPaques.AddDays(38);
+            DateTime pentecote = lundiPaques.AddDays(49);
             bool ascOuPentecote =
-                DateTime.Compare(paques, dtDate) != 0 &&
+                DateTime.Compare(lundiPaques, dtDate) != 0 &&
                 DateTime.Compare(jeudiAscention, dtDate) != 0 && DateTime.Compare(pentecote, dtDate) != 0;
             proceed = ascOuPentecote;
         }
